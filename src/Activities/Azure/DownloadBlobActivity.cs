@@ -1,0 +1,45 @@
+using System;
+
+using AutoMate.Plugins.Azure.Actions;
+using AutoMate.Plugins.Azure.Binders.AzureStorage;
+using AutoMate.Plugins.Azure.Client;
+
+using R = AutoMate.Resources.Plugins.Azure.R;
+
+
+namespace AutoMate.Plugins.Azure.Activities.Azure
+{
+    /// <summary>
+    /// Registers the download-blob step, which writes either to a file or to a variable.
+    /// </summary>
+    [Activity(Id = "download_blob", BelongsTo = typeof(AzureStorageAction), BinderType = typeof(DownloadBlobBinder))]
+    [ActivityMetadata(ResourceClass = typeof(R), LabelResource = "ActivityLabelAzureStorgeDownloadBlob", TitleResource = "ActivityTitleAzureStorgeDownloadBlob", CategoryResource = "CategoryBlob", KeywordsResource = "ActivityKeywordsAzureStorgeDownloadBlob", HelpId = 1001215)]
+    public class DownloadBlobActivity : ActivityInfo
+    {
+        public override void DescribeStep(DescribeStepArgs args)
+        {
+            var binder = args.Binder as DownloadBlobBinder;
+            var builder = args.Builder;
+
+            var container = binder.ContainerName;
+            var blob = binder.BlobName;
+
+            var rv = string.Empty;
+            // A file that is blank or only whitespace counts as none, so the blob goes into the
+            // result variable instead.
+            if (!string.IsNullOrWhiteSpace(binder.File))
+            {
+                // Blob, container and file fill the placeholders in that order.
+                builder.Append(String.Format(R.ActivitySDAzureStorageDownloadBlob, blob, container, binder.File));
+            }
+            else
+            {
+                rv = binder.ResultVariable;
+                builder.Append(String.Format(R.ActivitySDAzureStorageDownloadBlobIntoVariable, blob, container, rv));
+            }
+            
+            builder.Append(Utilities.GetSessionString(binder));
+
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+
+namespace AutoMate.Plugins.Azure.Activities.Azure
+{
+	using AutoMate.Plugins;
+	using AutoMate.Plugins.Azure.Actions;
+	using AutoMate.Plugins.Azure.Binders.AzureStorage;
+	using AutoMate.Plugins.Azure.Client;
+	using AutoMate.Resources.Plugins.Azure;
+
+	/// <summary>
+	/// Gets a message from a queue into a dataset. The Id "get_message" is stored in task scripts.
+	/// </summary>
+	[ActivityMetadata(
+	   ResourceClass = typeof(R),
+	   HelpId = 1001220,
+
+	   LabelResource = "ActivityLabelAzureStorgeGetMessage",
+	   TitleResource = "ActivityTitleAzureStorgeGetMessage",
+
+	   CategoryResource = "CategoryQueue",
+
+	   KeywordsResource = "ActivityKeywordsAzureStorgeGetMessage")]
+	[Activity(
+		Id = "get_message",
+		BelongsTo = typeof(AzureStorageAction),
+		BinderType = typeof(GetMessageBinder)
+	)]
+	public class GetMessageActivity : ActivityInfo
+	{
+		/// <summary>
+		/// Format arguments: {0} is the queue name and {1} is the dataset name. The order must
+		/// match the resource string.
+		/// </summary>
+		public override void DescribeStep(DescribeStepArgs args)
+		{
+			var Binder = args.Binder as GetMessageBinder;
+
+			var stepDescription = args.Builder;
+			stepDescription.Append(String.Format(R.ActivitySDAzureStorageGetMessage, Binder.QueueName, Binder.Dataset));
+			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+	}
+}

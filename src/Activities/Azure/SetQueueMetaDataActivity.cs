@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+
+namespace AutoMate.Plugins.Azure.Activities.Azure
+{
+	using AutoMate.Plugins;
+	using AutoMate.Plugins.Azure.Actions;
+	using AutoMate.Plugins.Azure.Binders.AzureStorage;
+	using AutoMate.Plugins.Azure.Client;
+	using AutoMate.Resources.Plugins.Azure;
+
+	/// <summary>
+	/// Sets metadata on a queue. The Id "set_queue_metadata" is stored in task scripts.
+	/// </summary>
+	[ActivityMetadata(
+	   ResourceClass = typeof(R),
+	   HelpId = 1001232,
+
+	   LabelResource = "ActivityLabelAzureStorgeSetQueueMetaData",
+	   TitleResource = "ActivityTitleAzureStorgeSetQueueMetaData",
+
+	   CategoryResource = "CategoryQueue",
+
+	   KeywordsResource = "ActivityKeywordsAzureStorgeSetQueueMetaData")]
+	[Activity(
+		Id = "set_queue_metadata",
+		BelongsTo = typeof(AzureStorageAction),
+		BinderType = typeof(SetQueueMetaDataBinder)
+	)]
+	public class SetQueueMetaDataActivity : ActivityInfo
+	{
+		/// <summary>
+		/// Only the queue name is passed to the format string. The metadata values are not part of
+		/// the description.
+		/// </summary>
+		public override void DescribeStep(DescribeStepArgs args)
+		{
+			var Binder = args.Binder as SetQueueMetaDataBinder;
+
+			var stepDescription = args.Builder;
+			stepDescription.Append(String.Format(R.ActivitySDAzureStorageSetQueueMetadata, Binder.QueueName));
+			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+	}
+}

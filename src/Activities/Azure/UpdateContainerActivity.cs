@@ -1,0 +1,29 @@
+using System;
+
+using AutoMate.Plugins.Azure.Actions;
+using AutoMate.Plugins.Azure.Binders.AzureStorage;
+using AutoMate.Plugins.Azure.Client;
+
+using R = AutoMate.Resources.Plugins.Azure.R;
+
+
+namespace AutoMate.Plugins.Azure.Activities.Azure
+{
+    /// <summary>
+    /// Registers the update-container step under the storage action with its binder and help topic.
+    /// </summary>
+    [Activity(Id = "update_container", BelongsTo = typeof(AzureStorageAction), BinderType = typeof(UpdateContainerBinder))]
+    [ActivityMetadata(ResourceClass = typeof(R), LabelResource = "ActivityLabelAzureStorgeBlobUpdateContainer", TitleResource = "ActivityTitleAzureStorgeBlobUpdateContainer", CategoryResource = "CategoryBlob", KeywordsResource = "ActivityKeywordsAzureStorgeBlobUpdateContainer", HelpId = 1001233)]
+    public class UpdateContainerActivity : ActivityInfo
+    {
+        public override void DescribeStep(DescribeStepArgs args)
+        {
+            var binder = args.Binder as UpdateContainerBinder;
+            var builder = args.Builder;
+
+            // Only the container name is formatted; the session or account suffix follows.
+            builder.Append(String.Format(R.ActivitySDAzureStorageUpdateContainer, binder.ContainerName));
+            builder.Append(Utilities.GetSessionString(binder));
+        }
+    }
+}

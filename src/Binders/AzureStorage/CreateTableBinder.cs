@@ -1,0 +1,56 @@
+using System.Text;
+using System.ComponentModel;
+using AutoMate.Common.AutomationEntities;
+using AutoMate.Common.PackageEntities;
+using AutoMate.Common.Logging.Interfaces;
+using AutoMate.Plugins.Exceptions;
+using AutoMate.Plugins.Azure.HelperClasses;
+
+namespace AutoMate.Plugins.Azure.Binders.AzureStorage
+{
+    /// <summary>
+    /// Presents a UI for a user to create a table
+    /// </summary>
+    public class CreateTableBinder : CredentialsControlBinder
+    {
+        /// <summary>
+        /// Name of the table to create
+        /// </summary>
+        /// <remarks>[DisplayName("Table Name")]</remarks>
+        public const string PTableName = "TABLE";
+
+        private string _TableName;
+        /// <summary>
+        /// Name of the table to create
+        /// </summary>
+        public string TableName
+        {
+            get { return _TableName; }
+            set { _TableName = value; RaisePropertyChanged("TableName"); }
+        }
+        public string RTableName
+        {
+            get
+            {
+                // Whitespace-only names count as missing and are reported under the "TABLE" key.
+                if (string.IsNullOrWhiteSpace(TableName))
+                    throw new MissingRequiredParameterException(PTableName);
+
+                return TableName;
+            }
+        }
+        #region Protected Methods
+        public override void Load(AmlParam p, IContext context)
+        {
+            base.Load(p, context);
+            TableName = p.GetString(PTableName);
+        }
+        public override void Save(AmlParam p, IContext context)
+        {
+            base.Save(p, context);
+            // Saved even when blank; validation is deferred to RTableName.
+            p.Set(PTableName, TableName, false);
+        }
+        #endregion
+    }
+}
