@@ -3,6 +3,7 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -41,6 +42,14 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 
 
             
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (ClearQueueBinder)binder;
+            string queue = b.RQueueName;
+            var client = StepHelper.Queue(b, context);
+            StepHelper.Call(() => client.ClearQueue(queue));
         }
     }
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Copies a blob from one container to another. The Id "copy_blob" is stored in task scripts.
@@ -44,6 +45,17 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 				Binder.DestinationBlob,
 				Binder.DestinationContainer));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (CopyBlobBinder)binder;
+			string sourceContainer = b.RSourceContainer;
+			string sourceBlob = b.RSourceBlob;
+			string destinationContainer = b.RDestinationContainer;
+			string destinationBlob = b.RDestinationBlob;
+			var client = StepHelper.Blob(b, context);
+			StepHelper.Call(() => client.CopyBlob(sourceContainer, sourceBlob, destinationContainer, destinationBlob));
 		}
 	}
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Creates a blob container with a chosen public access level. The Id "create_container" is
@@ -42,6 +43,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			ContainerPublicAccessType PublicAccess = Binder.PublicAccess;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageCreateContainer, Binder.ContainerName, PublicAccess));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (CreateContainerBinder)binder;
+			string container = b.RContainerName;
+			StepHelper.RequireValidName(Utilities.ValidContainerName(container), container);
+			var client = StepHelper.Blob(b, context);
+			StepHelper.Call(() => client.CreateContainer(container, b.PublicAccess, StepHelper.ToCollection(b.Metadata)));
 		}
 	}
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 
 	/// <summary>
@@ -41,6 +42,16 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageCreateQueue, Binder.QueueName));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (CreateQueueBinder)binder;
+			string queue = b.RQueueName;
+			StepHelper.RequireValidName(Utilities.ValidQueueName(queue), queue);
+			var client = StepHelper.Queue(b, context);
+			if (!StepHelper.Call(() => client.CreateQueue(queue)))
+				throw StepHelper.Error(AzureStorageError.ResourceAlreadyExist);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
 
 using AutoMate.Resources.Plugins.Azure;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 namespace AutoMate.Plugins.Azure.Activities.Azure
 {
@@ -21,6 +22,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             // suffix follows, since this step makes the session.
             builder.AppendFormat(R.ActivitySDAzureStorageCreateSession, binder.SessionName, binder.AccName);
 
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (CreateSessionBinder)binder;
+            // The session keeps the connection for the steps that name it.
+            context.AddSession(b.SessionName, StepHelper.CreateConfig(b.RAccName, b.AccessKey, b.Protocol, b.Timeout,
+                b.BlobEndpoint, b.QueueEndpoint, b.TableEndpoint,
+                b.ProxyType, b.ProxyServer, b.ProxyPort, b.bUseAuth, b.ProxyUser, b.ProxyPassword));
         }
     }
 

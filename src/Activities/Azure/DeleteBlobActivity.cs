@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Deletes one blob from a container. The Id "delete_blob" is stored in task scripts.
@@ -40,6 +41,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageDeleteBlob, Binder.BlobName, Binder.ContainerName));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (DeleteBlobBinder)binder;
+			string container = b.RContainerName;
+			string blob = b.RBlobName;
+			var client = StepHelper.Blob(b, context);
+			StepHelper.Call(() => client.DeleteBlob(container, blob, b.DeleteSnapshot));
 		}
 	}
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 
 	/// <summary>
@@ -42,6 +43,14 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageDeleteContainer, Binder.ContainerName));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (DeleteContainerBinder)binder;
+			string container = b.RContainerName;
+			var client = StepHelper.Blob(b, context);
+			StepHelper.Call(() => client.DeleteContainer(container));
 		}
 	}
 }

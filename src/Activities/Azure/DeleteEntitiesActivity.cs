@@ -3,6 +3,7 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -23,8 +24,16 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 
             // Only the table name is passed, so the resource used must take exactly one
             // placeholder.
-            builder.Append(String.Format(R.ActivitySDAzureStorageDeleteContainer, binder.TableName));
+            builder.Append(String.Format(R.ActivitySDAzureStorageDeleteEntities, binder.TableName));
             builder.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (DeleteEntitiesBinder)binder;
+            string table = b.RTableName;
+            var client = StepHelper.Table(b, context);
+            StepHelper.Call(() => client.DeleteEntities(table, b.Query));
         }
     }
 }

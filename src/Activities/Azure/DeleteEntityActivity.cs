@@ -2,11 +2,9 @@ using System;
 using System.Text;
 using AutoMate.Resources.Plugins.Azure;
 using AutoMate.Plugins.Azure.Actions;
-using AutoMate.Plugins.Common;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
-using AutoMate.Plugins.Azure.Client.Diagnostics;
-using AutoMate.Plugins.Azure.Client.Models.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 namespace AutoMate.Plugins.Azure.Activities.Azure {
     /// <summary>
@@ -25,6 +23,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure {
             // placeholders in the resource string.
             sb.Append(String.Format(R.ActivitySDAzureStorageDeleteEntity, binder.PartitionKey, binder.RowKey, binder.TableName));
             sb.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context) {
+            var b = (DeleteEntityBinder)binder;
+            string table = b.RTableName;
+            string partitionKey = b.RPartitionKey;
+            string rowKey = b.RRowKey;
+            var client = StepHelper.Table(b, context);
+            StepHelper.Call(() => client.DeleteEntity(table, partitionKey, rowKey));
         }
     }
 }

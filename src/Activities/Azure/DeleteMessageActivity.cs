@@ -2,11 +2,9 @@ using System;
 using System.Text;
 using AutoMate.Resources.Plugins.Azure;
 using AutoMate.Plugins.Azure.Actions;
-using AutoMate.Plugins.Common;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
-using AutoMate.Plugins.Azure.Client.Diagnostics;
-using AutoMate.Plugins.Azure.Client.Models.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 namespace AutoMate.Plugins.Azure.Activities.Azure {
     /// <summary>
@@ -39,6 +37,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure {
             // text for one step.
             sb.Append(String.Format(R.ActivitySDAzureStorageDeleteMessage, binder.Id, binder.QueueName));
             sb.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context) {
+            var b = (DeleteMessageBinder)binder;
+            string queue = b.RQueueName;
+            string id = b.RId;
+            string receipt = b.RPostReceipt;
+            var client = StepHelper.Queue(b, context);
+            StepHelper.Call(() => client.DeleteMessage(queue, id, receipt));
         }
     }
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Deletes a queue. The Id "delete_queue" is stored in task scripts, so changing it affects
@@ -40,6 +41,14 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageDeleteQueue, Binder.QueueName));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (DeleteQueueBinder)binder;
+			string queue = b.RQueueName;
+			var client = StepHelper.Queue(b, context);
+			StepHelper.Call(() => client.DeleteQueue(queue));
 		}
 	}
 }

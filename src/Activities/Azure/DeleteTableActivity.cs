@@ -2,11 +2,9 @@ using System;
 using System.Text;
 using AutoMate.Resources.Plugins.Azure;
 using AutoMate.Plugins.Azure.Actions;
-using AutoMate.Plugins.Common;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
-using AutoMate.Plugins.Azure.Client.Diagnostics;
-using AutoMate.Plugins.Azure.Client.Models.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 namespace AutoMate.Plugins.Azure.Activities.Azure {
     /// <summary>
@@ -24,6 +22,13 @@ namespace AutoMate.Plugins.Azure.Activities.Azure {
             sb.Append(String.Format(R.ActivitySDAzureStorageDeleteTable, binder.TableName));
             // Session text is appended after the main sentence, matching the other storage steps.
             sb.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context) {
+            var b = (DeleteTableBinder)binder;
+            string table = b.RTableName;
+            var client = StepHelper.Table(b, context);
+            StepHelper.Call(() => client.DeleteTable(table));
         }
     }
 }

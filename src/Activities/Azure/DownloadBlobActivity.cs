@@ -3,6 +3,7 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -40,6 +41,24 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             
             builder.Append(Utilities.GetSessionString(binder));
 
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (DownloadBlobBinder)binder;
+            string container = b.RContainerName;
+            string blob = b.RBlobName;
+            if (b.StoreBlob == StoreBlob.File)
+            {
+                StepHelper.RequireNoFile(b.File, b.bOverwrite);
+                var client = StepHelper.Blob(b, context);
+                StepHelper.Call(() => client.DownloadBlob(container, blob, b.File));
+            }
+            else
+            {
+                var client = StepHelper.Blob(b, context);
+                context.SetVariable(b.ResultVariable, StepHelper.Call(() => client.DownloadBlobText(container, blob)));
+            }
         }
     }
 }

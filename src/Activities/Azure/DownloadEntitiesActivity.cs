@@ -3,6 +3,7 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -30,6 +31,16 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             builder.Append(String.Format(R.ActivitySDAzureStorageDownloadEntities, tableName, file));
             builder.Append(Utilities.GetSessionString(binder));
 
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (DownloadEntitiesBinder)binder;
+            string table = b.RTableName;
+            string file = b.RFile;
+            StepHelper.RequireNoFile(file, b.bOverwrite);
+            var client = StepHelper.Table(b, context);
+            StepHelper.Call(() => client.DownloadEntities(table, file, b.bUseColumnHeader, b.bIncludeColumnTypes, b.bIncludeNullValues));
         }
     }
 }

@@ -34,5 +34,10 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             // No account suffix is added, because the session itself is the subject of this step.
             builder.AppendFormat(R.ActivitySDAzureStorageEndSession, session);
         }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            context.RemoveSession(((EndSessionBinder)binder).SessionName);
+        }
     }
 }

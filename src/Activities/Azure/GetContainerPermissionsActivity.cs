@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Reads a container's permissions into a variable. The Id "get_container_permissions" is
@@ -41,6 +42,19 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageGetContainerPermissions, Binder.ContainerName, Binder.ResultVariable));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (GetContainerPermissionsBinder)binder;
+			string container = b.RContainerName;
+			string variable = b.RResultVariable;
+			var client = StepHelper.Blob(b, context);
+			string publicAccess = null;
+			var policies = StepHelper.Call(() => client.GetContainerPermissions(container, out publicAccess));
+			context.SetVariable(variable, publicAccess);
+			if (!string.IsNullOrWhiteSpace(b.Dataset))
+				context.SetDataset(b.Dataset, policies);
 		}
 	}
 }

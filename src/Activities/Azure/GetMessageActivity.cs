@@ -8,6 +8,9 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
+	using System.IO;
+	using Automate.Plugins.AzureStorage.Client;
 
 	/// <summary>
 	/// Gets a message from a queue into a dataset. The Id "get_message" is stored in task scripts.
@@ -40,6 +43,22 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageGetMessage, Binder.QueueName, Binder.Dataset));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (GetMessageBinder)binder;
+			string queue = b.RQueueName;
+			string dataset = b.RDataset;
+			bool toFile = !string.IsNullOrWhiteSpace(b.File);
+			// Checked before the read, so a message is not taken for a file that cannot be written.
+			if (toFile)
+				StepHelper.RequireNoFile(b.File, b.bOverwrite);
+			var client = StepHelper.Queue(b, context);
+			var messages = StepHelper.Call(() => client.GetMessages(queue, 1, StepHelper.Seconds(b.VisibilityTimeout), b.bDelete));
+			context.SetDataset(dataset, QueueClient.MessagesDataSet(messages));
+			if (toFile && messages.Count > 0)
+				File.WriteAllText(b.File, messages[0].AsString);
 		}
 	}
 }

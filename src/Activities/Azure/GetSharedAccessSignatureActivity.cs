@@ -3,6 +3,8 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
+using Automate.Plugins.AzureStorage.Constructs;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -29,6 +31,30 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             // placeholders must follow that order.
             builder.Append(String.Format(R.ActivitySDAzureStorageGetSharedAccessSignature, result, blob, container));
             builder.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (GetSharedAccessSignatureBinder)binder;
+            string container = b.RContainerName;
+            string variable = b.RResultVariable;
+            var policy = new SharedAccessPolicyConstruct();
+            if (b.PolicyType == PolicyType.Container)
+            {
+                policy.Name = b.Policy;
+            }
+            else
+            {
+                policy.Read = b.bRead;
+                policy.Write = b.bWrite;
+                policy.Delete = b.bDelete;
+                policy.List = b.bList;
+                policy.StartTime = b.StartTime;
+                policy.ExpiryTime = b.ExpiryTime;
+            }
+            var client = StepHelper.Blob(b, context);
+            // A blank blob name signs the whole container.
+            context.SetVariable(variable, StepHelper.Call(() => client.GetSharedAccessSignature(container, b.BlobName, policy)));
         }
     }
 }

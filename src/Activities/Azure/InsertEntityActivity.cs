@@ -3,6 +3,7 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -25,6 +26,17 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             // table name.
             builder.Append(String.Format(R.ActivitySDAzureStorageInsertEntity, binder.PartitionKey, binder.RowKey, binder.TableName));
             builder.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (InsertEntityBinder)binder;
+            string table = b.RTableName;
+            string partitionKey = b.RPartitionKey;
+            string rowKey = b.RRowKey;
+            var properties = StepHelper.Properties(b.PropertyGrid);
+            var client = StepHelper.Table(b, context);
+            StepHelper.Call(() => client.InsertEntity(table, partitionKey, rowKey, properties));
         }
     }
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Lists the blobs of one container into a dataset. The Id "list_blobs" is stored in task
@@ -41,6 +42,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageListBlobs, Binder.ContainerName, Binder.Dataset));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (ListBlobsBinder)binder;
+			string container = b.RContainerName;
+			string dataset = b.RDataset;
+			var client = StepHelper.Blob(b, context);
+			context.SetDataset(dataset, StepHelper.Call(() => client.ListBlobs(container, b.bUseFlatListing, b.ListingDetail)));
 		}
 	}
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Lists the storage account's containers into a dataset. The Id "blob_listcontainers" is
@@ -42,6 +43,14 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageListContainers, Binder.Dataset));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (ListContainersBinder)binder;
+			string dataset = b.RDataset;
+			var client = StepHelper.Blob(b, context);
+			context.SetDataset(dataset, StepHelper.Call(() => client.ListContainers(b.Prefix, b.ListingDetail)));
 		}
 	}
 }

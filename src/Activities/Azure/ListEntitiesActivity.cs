@@ -3,6 +3,7 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -24,6 +25,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             // Table name fills the first placeholder and the result dataset the second.
             builder.Append(String.Format(R.ActivitySDAzureStorageListEntities, binder.TableName, binder.Dataset));
             builder.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (ListEntitiesBinder)binder;
+            string table = b.RTableName;
+            string dataset = b.RDataset;
+            var client = StepHelper.Table(b, context);
+            context.SetDataset(dataset, StepHelper.Call(() => client.ListEntities(table, b.Query)));
         }
     }
 }

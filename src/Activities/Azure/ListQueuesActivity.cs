@@ -5,6 +5,7 @@ using System.Text;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -40,6 +41,14 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 
             builder.Append(String.Format(R.ActivitySDAzureStorageListQueues, binder.Dataset));
             builder.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (ListQueuesBinder)binder;
+            string dataset = b.RDataset;
+            var client = StepHelper.Queue(b, context);
+            context.SetDataset(dataset, StepHelper.Call(() => client.ListQueues(b.Prefix, b.ListingDetail)));
         }
     }
 }

@@ -2,11 +2,9 @@ using System;
 using System.Text;
 using AutoMate.Resources.Plugins.Azure;
 using AutoMate.Plugins.Azure.Actions;
-using AutoMate.Plugins.Common;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
-using AutoMate.Plugins.Azure.Client.Diagnostics;
-using AutoMate.Plugins.Azure.Client.Models.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 namespace AutoMate.Plugins.Azure.Activities.Azure {
     /// <summary>
@@ -24,6 +22,13 @@ namespace AutoMate.Plugins.Azure.Activities.Azure {
             // The format takes a single argument, the dataset name the listed tables go into.
             sb.Append(String.Format(R.ActivitySDAzureStorageListTables, binder.Dataset));
             sb.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context) {
+            var b = (ListTablesBinder)binder;
+            string dataset = b.RDataset;
+            var client = StepHelper.Table(b, context);
+            context.SetDataset(dataset, StepHelper.Call(() => client.ListTables(b.Prefix)));
         }
     }
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 	
 	/// <summary>
 	/// Reads messages from a queue into a dataset. The Id "peek_messages" is stored in task
@@ -41,6 +42,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStoragePeekMessages, Binder.QueueName, Binder.Dataset));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (PeekMessagesBinder)binder;
+			string queue = b.RQueueName;
+			string dataset = b.RDataset;
+			var client = StepHelper.Queue(b, context);
+			context.SetDataset(dataset, StepHelper.Call(() => client.PeekMessages(queue)));
 		}
 	}
 }

@@ -8,6 +8,8 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
+	using System.IO;
 
 	/// <summary>
 	/// Puts a message on a queue, taken either from inline text or from a file. The Id
@@ -47,6 +49,20 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			
 			// The session string is appended in both branches.
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (PutMessageBinder)binder;
+			string queue = b.RQueueName;
+			string content = b.Content;
+			if (b.MessageUploadType == MessageUploadType.File)
+			{
+				StepHelper.RequireFile(b.File);
+				content = File.ReadAllText(b.File);
+			}
+			var client = StepHelper.Queue(b, context);
+			StepHelper.Call(() => client.PutMessage(queue, content, StepHelper.Seconds(b.TimeToLive)));
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Text;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -45,6 +46,17 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             // produce the same text.
             builder.Append(String.Format(R.ActivitySDAzureStorageRenameBlob, binder.SourceBlob, binder.SourceContainer, binder.DestinationBlob, binder.DestinationContainer));    
             builder.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (RenameBlobBinder)binder;
+            string sourceContainer = b.RSourceContainer;
+            string sourceBlob = b.RSourceBlob;
+            string destinationContainer = b.RDestinationContainer;
+            string destinationBlob = b.RDestinationBlob;
+            var client = StepHelper.Blob(b, context);
+            StepHelper.Call(() => client.RenameBlob(sourceContainer, sourceBlob, destinationContainer, destinationBlob, b.DeleteSnapshotOption));
         }
     }
 }

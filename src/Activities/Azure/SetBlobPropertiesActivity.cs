@@ -8,6 +8,8 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
+	using AutoMate.Plugins.Azure.Constructs;
 
 	/// <summary>
 	/// Sets properties on one blob. The Id "set_blobproperties" is stored in task scripts and must
@@ -41,6 +43,27 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageSetBlobProperties, Binder.BlobName, Binder.ContainerName));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (SetBlobPropertiesBinder)binder;
+			string container = b.RContainerName;
+			string blob = b.RBlobName;
+			var construct = new UpdateBlobConstruct
+			{
+				SetProperty = !string.IsNullOrWhiteSpace(b.CacheControl) || !string.IsNullOrWhiteSpace(b.ContentEncoding) || !string.IsNullOrWhiteSpace(b.ContentLanguage)
+					|| !string.IsNullOrWhiteSpace(b.ContentMD5) || !string.IsNullOrWhiteSpace(b.ContentType),
+				CacheControl = b.CacheControl,
+				ContentEncoding = b.ContentEncoding,
+				ContentLanguage = b.ContentLanguage,
+				ContentMD5 = b.ContentMD5,
+				ContentType = b.ContentType,
+				ClearMetadata = b.bClearMetadata,
+				MetaData = StepHelper.ToCollection(b.Metadata)
+			};
+			var client = StepHelper.Blob(b, context);
+			StepHelper.Call(() => client.SetBlobProperties(container, blob, construct));
 		}
 	}
 }

@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Sets metadata on a queue. The Id "set_queue_metadata" is stored in task scripts.
@@ -40,6 +41,14 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var stepDescription = args.Builder;
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageSetQueueMetadata, Binder.QueueName));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (SetQueueMetaDataBinder)binder;
+			string queue = b.RQueueName;
+			var client = StepHelper.Queue(b, context);
+			StepHelper.Call(() => client.SetQueueMetadata(queue, StepHelper.ToCollection(b.Metadata), b.bClearMetadata));
 		}
 	}
 }

@@ -3,6 +3,7 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -26,6 +27,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             builder.Append(Utilities.GetSessionString(binder));
 
 
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (SnapshotBlobBinder)binder;
+            string container = b.RContainerName;
+            string blob = b.RBlobName;
+            var client = StepHelper.Blob(b, context);
+            StepHelper.Call(() => client.SnapShotBlob(container, blob));
         }
     }
 }

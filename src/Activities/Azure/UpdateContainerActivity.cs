@@ -3,6 +3,10 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
+using AutoMate.Plugins.Azure.Constructs;
+using Automate.Plugins.AzureStorage.Constructs;
+using System.Collections.Generic;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -24,6 +28,23 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             // Only the container name is formatted; the session or account suffix follows.
             builder.Append(String.Format(R.ActivitySDAzureStorageUpdateContainer, binder.ContainerName));
             builder.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (UpdateContainerBinder)binder;
+            string container = b.RContainerName;
+            var construct = new UpdateContainerConstruct
+            {
+                UpdatePublicAccess = b.bPublicAccess,
+                PublicAccess = b.PublicAccessMode,
+                ClearMetadata = b.bClearMetadata,
+                MetaData = StepHelper.ToCollection(b.Metadata),
+                ClearPolicies = b.bClearSharedAccess,
+                Policies = new List<SharedAccessPolicyConstruct>(b.SharedAccessPolicy)
+            };
+            var client = StepHelper.Blob(b, context);
+            StepHelper.Call(() => client.UpdateContainer(container, construct));
         }
     }
 }

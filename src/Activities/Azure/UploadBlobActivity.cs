@@ -8,6 +8,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 	using AutoMate.Plugins.Azure.Binders.AzureStorage;
 	using AutoMate.Plugins.Azure.Client;
 	using AutoMate.Resources.Plugins.Azure;
+	using AutoMate.Plugins.Azure.HelperClasses;
 
 	/// <summary>
 	/// Uploads a blob. TEXT is the default attribute, and the Id "upload_blob" is stored in task
@@ -53,6 +54,25 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			
 			stepDescription.Append(String.Format(R.ActivitySDAzureStorageUploadBlob, source, Binder.ContainerName));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
+		}
+
+		public override void Run(GenericBinder binder, IContext context)
+		{
+			var b = (UploadBlobBinder)binder;
+			string container = b.RContainerName;
+			if (b.UploadType == MessageUploadType.File)
+			{
+				StepHelper.RequireFile(b.File);
+				var client = StepHelper.Blob(b, context);
+				StepHelper.Call(() => client.UploadBlob(container, b.File));
+			}
+			else
+			{
+				string blob = b.RBlobName;
+				string text = b.RText;
+				var client = StepHelper.Blob(b, context);
+				StepHelper.Call(() => client.UploadBlobText(container, blob, text));
+			}
 		}
 	}
 }

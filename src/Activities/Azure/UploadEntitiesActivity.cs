@@ -3,6 +3,8 @@ using System;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Azure.Binders.AzureStorage;
 using AutoMate.Plugins.Azure.Client;
+using AutoMate.Plugins.Azure.HelperClasses;
+using System.IO;
 
 using R = AutoMate.Resources.Plugins.Azure.R;
 
@@ -28,6 +30,23 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             // table.
             builder.Append(String.Format(R.ActivitySDAzureStorageUploadEntities,  file, tableName));
             builder.Append(Utilities.GetSessionString(binder));
+        }
+
+        public override void Run(GenericBinder binder, IContext context)
+        {
+            var b = (UploadEntitiesBinder)binder;
+            string table = b.RTableName;
+            string file = b.RFile;
+            StepHelper.RequireFile(file);
+            var client = StepHelper.Table(b, context);
+            try
+            {
+                StepHelper.Call(() => client.UploadEntities(table, file, b.bUseColumnHeader));
+            }
+            catch (InvalidDataException)
+            {
+                throw new ActivityException(AzureStorageError.AzureStorageFailed, R.ErrorKeyColumns);
+            }
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using AutoMate.Core;
 using AutoMate.Plugins;
 using Automate.Plugins.AzureStorage.Data;
 using AutoMate.Plugins.Azure.Actions;

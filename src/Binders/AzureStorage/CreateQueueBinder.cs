@@ -1,4 +1,3 @@
-using AutoMate.Core;
 using AutoMate.Plugins;
 
 

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.ComponentModel;
-using AutoMate.Common.AutomationEntities;
-using AutoMate.Common.PackageEntities;
-using AutoMate.Common.Logging.Interfaces;
-using AutoMate.Plugins.Exceptions;
 using Microsoft.WindowsAzure;
 using AutoMate.Plugins.Azure.Actions;
 

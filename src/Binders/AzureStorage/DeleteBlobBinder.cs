@@ -1,10 +1,6 @@
 using System.Linq;
 using System.Text;
 using System.ComponentModel;
-using AutoMate.Common.AutomationEntities;
-using AutoMate.Common.PackageEntities;
-using AutoMate.Common.Logging.Interfaces;
-using AutoMate.Plugins.Exceptions;
 using AutoMate.Plugins.Azure.HelperClasses;
 using Microsoft.WindowsAzure.StorageClient;
 using AutoMate.Plugins.Azure.Actions;

@@ -1,9 +1,5 @@
 using System.Text;
 using System.ComponentModel;
-using AutoMate.Common.AutomationEntities;
-using AutoMate.Common.PackageEntities;
-using AutoMate.Common.Logging.Interfaces;
-using AutoMate.Plugins.Exceptions;
 using AutoMate.Plugins.Azure.HelperClasses;
 
 namespace AutoMate.Plugins.Azure.Binders.AzureStorage

@@ -1,7 +1,4 @@
 using System;
-using AutoMate.Common.AutomationEntities;
-using AutoMate.Common.PackageEntities;
-using AutoMate.Common.Logging.Interfaces;
 using Microsoft.WindowsAzure;
 
 namespace AutoMate.Plugins.Azure.Binders.AzureStorage

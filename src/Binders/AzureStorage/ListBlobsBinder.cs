@@ -1,4 +1,3 @@
-using Automate.Common.Extensions;
 using Automate.Plugins.AzureStorage;
 using Microsoft.WindowsAzure;
 using Microsoft.WindowsAzure.StorageClient;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Automate.Common.Extensions;
 using Automate.Plugins.AzureStorage;
 using AutoMate.Plugins.Azure.Data;
 using Microsoft.WindowsAzure;

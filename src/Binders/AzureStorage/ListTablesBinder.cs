@@ -1,4 +1,3 @@
-using Automate.Common.Extensions;
 using Automate.Plugins.AzureStorage;
 using AutoMate.Plugins.Azure.Data;
 using Microsoft.WindowsAzure;
