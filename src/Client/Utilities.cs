@@ -121,9 +121,9 @@ namespace AutoMate.Plugins.Azure.Client
             StringBuilder sb = new StringBuilder();
 
             // A missing or unreadable PROVIDER falls back to Custom, so the account wording is the
-            // default.
+            // default for a step that names no session; a session-based step saves no PROVIDER.
             ConnectionType providerType = p.GetEnum<ConnectionType>("PROVIDER", ConnectionType.Custom, false);
-            if (providerType == ConnectionType.Custom)
+            if (providerType == ConnectionType.Custom && !action.HasSession(p))
             {
                 string accountName = p.GetString("ACCOUNTNAME");
                 sb.Append(string.Format(R.ActivitySDAzureStorageAccount, accountName));

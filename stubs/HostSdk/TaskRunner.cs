@@ -42,6 +42,11 @@ namespace AutoMate.Plugins
                     output.WriteLine("    error {0}: {1}", e.Code, e.Message);
                     return 1;
                 }
+                catch (Exception e)
+                {
+                    output.WriteLine("    error {0}: {1}", e.GetType().Name, e.Message);
+                    return 1;
+                }
             }
             return 0;
         }
@@ -60,6 +65,11 @@ namespace AutoMate.Plugins
             var args = new DescribeStepArgs(binder);
             activity.DescribeStep(args);
             output.WriteLine("[{0}] {1}", number, args.Builder);
+            var saved = new AmlParam(p.Tag);
+            saved.Set("ACTIVITY", p.GetString("ACTIVITY"));
+            binder.Save(saved, Context);
+            var fromSavedLine = activity.GetStepDescription(saved);
+            if (fromSavedLine != null) output.WriteLine("    from its saved line: {0}", fromSavedLine);
 
             Context.StepOutputs.Clear();
             activity.Run(binder, Context);

@@ -179,7 +179,8 @@ namespace Microsoft.WindowsAzure.StorageClient
             this.inner = inner;
         }
 
-        public Uri Uri { get { return inner.Uri; } }
+        /// <summary>A directory's address ends with its delimiter, the container's root included.</summary>
+        public Uri Uri { get { return inner.Uri.ToString().EndsWith("/") ? inner.Uri : new Uri(inner.Uri + "/"); } }
 
         public CloudBlobDirectory Parent
         {
