@@ -5,6 +5,7 @@ using AutoMate.Plugins;
 using AutoMate.Plugins.Azure;
 using AutoMate.Plugins.Azure.Actions;
 using AutoMate.Plugins.Types;
+using Microsoft.WindowsAzure.Storage;
 using Xunit;
 
 namespace AzureStorage.Tests
@@ -21,6 +22,13 @@ namespace AzureStorage.Tests
 
         public readonly StringWriter Output = new StringWriter();
         public readonly TaskRunner Runner;
+
+        static Steps()
+        {
+            // As the runner does: under Mono a pooled connection is now and then closed under a
+            // later request, which loses its response; each request gets its own connection.
+            OperationContext.GlobalSendingRequest += (s, e) => e.Request.KeepAlive = false;
+        }
 
         public Steps()
         {

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using AutoMate.Plugins;
 using AutoMate.Plugins.Azure;
+using Microsoft.WindowsAzure.Storage;
 
 namespace Runner
 {
@@ -11,6 +12,9 @@ namespace Runner
     {
         public static int Main(string[] args)
         {
+            // Under Mono a pooled connection is now and then closed under a later request, which
+            // loses its response; each storage request gets its own connection.
+            OperationContext.GlobalSendingRequest += (sender, e) => e.Request.KeepAlive = false;
             var runner = new TaskRunner(Console.Out, typeof(AzurePlugin).Assembly);
             if (args.Length == 2 && args[0] == "encrypt")
             {
