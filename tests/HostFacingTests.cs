@@ -68,7 +68,7 @@ namespace AzureStorage.Tests
                 new[] { "create_container", "CONTAINER=\"c\" ACCESSLEVEL=\"publicblob\"", meta, "PublicAccess=PublicBlob" },
                 new[] { "update_container", "CONTAINER=\"c\" ACCESSLEVEL=\"private\" CLEARMETADATA=\"YES\" CLEARSAP=\"YES\"", meta + policies, "bPublicAccess=True" },
                 new[] { "update_container", "CONTAINER=\"c\"", "", "bPublicAccess=False" },
-                new[] { "delete_container", "CONTAINER=\"c\"", "", "ContainerName=c" },
+                new[] { "delete_container", "CONTAINER=\"c\" PROXYTYPE=\"http\" PROXYSERVER=\"proxy\" PROXYUSERNAME=\"u\" PROXYPASSWORD=\"{proxy}\"", "", "ProxyPassword=proxy secret" },
                 new[] { "get_container_permissions", "CONTAINER=\"c\" RESULTVARIABLE=\"v\" RESULTDATASET=\"ds\"", "", "ResultVariable=v" },
                 new[] { "list_blobs", "CONTAINER=\"c\" USEFLATLISTING=\"NO\" RESULTDATASET=\"ds\"", "", "ListingDetail=None" },
                 new[] { "upload_blob", "CONTAINER=\"c\" BLOB=\"b\" TEXT=\"t\"", "", "UploadType=Text" },

@@ -13,7 +13,6 @@ namespace Microsoft.WindowsAzure.StorageClient
 {
     public interface IListBlobItem
     {
-        Uri Uri { get; }
     }
 
     public class CloudBlobClient
@@ -31,7 +30,6 @@ namespace Microsoft.WindowsAzure.StorageClient
         /// <summary>Both the server timeout and the client's wait for a request.</summary>
         public TimeSpan Timeout
         {
-            get { return inner.DefaultRequestOptions.ServerTimeout ?? TimeSpan.Zero; }
             set
             {
                 inner.DefaultRequestOptions.ServerTimeout = value;

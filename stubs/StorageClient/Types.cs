@@ -112,7 +112,7 @@ namespace Microsoft.WindowsAzure.StorageClient
         }
     }
 
-    public enum StorageErrorCode { None, ResourceNotFound, ResourceAlreadyExists }
+    public enum StorageErrorCode { None, ResourceNotFound }
 
     public class StorageExtendedErrorInformation
     {
@@ -130,9 +130,7 @@ namespace Microsoft.WindowsAzure.StorageClient
             {
                 ErrorCode = info.ExtendedErrorInformation != null ? info.ExtendedErrorInformation.ErrorCode : info.ErrorCode
             };
-            ErrorCode = StatusCode == HttpStatusCode.NotFound ? StorageErrorCode.ResourceNotFound
-                : StatusCode == HttpStatusCode.Conflict ? StorageErrorCode.ResourceAlreadyExists
-                : StorageErrorCode.None;
+            ErrorCode = StatusCode == HttpStatusCode.NotFound ? StorageErrorCode.ResourceNotFound : StorageErrorCode.None;
         }
 
         public StorageErrorCode ErrorCode { get; private set; }

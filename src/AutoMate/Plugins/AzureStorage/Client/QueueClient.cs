@@ -27,12 +27,7 @@ namespace Automate.Plugins.AzureStorage.Client
         public void ConnectToAzureStorage(AzureStorgeConfigConstruct config)
         {
             queueClient = StorageConnection.CreateAccount(config).CreateCloudQueueClient();
-            TimeSpan? timeout = StorageConnection.Timeout(config);
-            if (timeout.HasValue)
-            {
-                queueClient.DefaultRequestOptions.ServerTimeout = timeout;
-                queueClient.DefaultRequestOptions.MaximumExecutionTime = timeout;
-            }
+            StorageConnection.SetTimeout(queueClient.DefaultRequestOptions, config);
         }
 
         public DataSet ListQueues(string prefix, string listingDetails)

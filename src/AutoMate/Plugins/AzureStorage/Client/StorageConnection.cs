@@ -37,12 +37,17 @@ namespace Automate.Plugins.AzureStorage.Client
             return cloudStorageAccount;
         }
 
-        /// <summary>The timeout in seconds; none for zero, a negative value or the default 90.</summary>
-        public static TimeSpan? Timeout(AzureStorgeConfigConstruct config)
+        /// <summary>
+        /// The timeout in seconds, for the server and for the client's wait; zero, a negative
+        /// value or the default 90 leaves the client's own.
+        /// </summary>
+        public static void SetTimeout(IRequestOptions options, AzureStorgeConfigConstruct config)
         {
             if (config.Timeout > 0 && config.Timeout != 90)
-                return new TimeSpan(0, 0, config.Timeout);
-            return null;
+            {
+                options.ServerTimeout = new TimeSpan(0, 0, config.Timeout);
+                options.MaximumExecutionTime = options.ServerTimeout;
+            }
         }
     }
 }

@@ -26,12 +26,7 @@ namespace Automate.Plugins.AzureStorage.Client
         public void ConnectToAzureStorage(AzureStorgeConfigConstruct config)
         {
             tableClient = StorageConnection.CreateAccount(config).CreateCloudTableClient();
-            TimeSpan? timeout = StorageConnection.Timeout(config);
-            if (timeout.HasValue)
-            {
-                tableClient.DefaultRequestOptions.ServerTimeout = timeout;
-                tableClient.DefaultRequestOptions.MaximumExecutionTime = timeout;
-            }
+            StorageConnection.SetTimeout(tableClient.DefaultRequestOptions, config);
         }
 
         public DataSet ListTables(string prefix)
