@@ -80,11 +80,11 @@ namespace AutoMate.Plugins.Azure.HelperClasses
             return client;
         }
 
-        /// <summary>Metadata rows as name and value pairs.</summary>
+        /// <summary>The metadata rows that have a name, as name and value pairs.</summary>
         public static NameValueCollection ToCollection(IEnumerable<MetaData> metadata)
         {
             var collection = new NameValueCollection();
-            foreach (var item in metadata) collection.Add(item.Name, item.Value);
+            foreach (var item in metadata.Where(m => !string.IsNullOrEmpty(m.Name))) collection.Add(item.Name, item.Value);
             return collection;
         }
 
