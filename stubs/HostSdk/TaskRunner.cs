@@ -37,14 +37,10 @@ namespace AutoMate.Plugins
                 {
                     RunStep(line, number);
                 }
-                catch (AutoMateException e)
-                {
-                    output.WriteLine("    error {0}: {1}", e.Code, e.Message);
-                    return 1;
-                }
                 catch (Exception e)
                 {
-                    output.WriteLine("    error {0}: {1}", e.GetType().Name, e.Message);
+                    var error = e as AutoMateException;
+                    output.WriteLine("    error {0}: {1}", error != null ? error.Code : e.GetType().Name, e.Message);
                     return 1;
                 }
             }
