@@ -149,8 +149,11 @@ namespace AzureStorage.Tests
             Upload("props.txt", "p");
             steps.Run("set_blobproperties", string.Format("CONTAINER=\"{0}\" BLOB=\"props.txt\" CONTENTTYPE=\"text/plain\" CACHECONTROL=\"no-cache\"", container),
                 "<MetaData Name=\"stage\" Value=\"one\" />");
+            // Setting one property keeps the others.
+            steps.Run("set_blobproperties", string.Format("CONTAINER=\"{0}\" BLOB=\"props.txt\" CONTENTLANGUAGE=\"en\"", container));
             steps.Run("set_blobproperties", string.Format("CONTAINER=\"{0}\" BLOB=\"props.txt\"", container), "<MetaData Name=\"extra\" Value=\"x\" />");
             List("Metadata");
+            Assert.Equal("en", steps.Column("blobs", "ContentLanguage").Single());
             Assert.Equal("text/plain", steps.Column("blobs", "ContentType").Single());
             Assert.Equal("no-cache", steps.Column("blobs", "CacheControl").Single());
             Assert.Equal(new[] { "extra=x", "stage=one" }, steps.Column("blobs", "Metadata").Single().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).OrderBy(m => m));

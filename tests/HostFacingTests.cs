@@ -135,12 +135,53 @@ namespace AzureStorage.Tests
                 Assert.Equal("account key", credentials.AccessKey);
         }
 
+        /// <summary>A setting changed in the editor and saved over the step's old line comes back as changed.</summary>
+        [Theory]
+        [InlineData("set_blobproperties", "CONTAINER=\"c\" BLOB=\"b\" CONTENTTYPE=\"text/plain\" CACHECONTROL=\"no-cache\"", "ContentType=;CacheControl=")]
+        [InlineData("update_container", "CONTAINER=\"c\" ACCESSLEVEL=\"publicblob\"", "bPublicAccess=False")]
+        [InlineData("upload_blob", "CONTAINER=\"c\" BLOB=\"b\" TEXT=\"t\"", "UploadType=File;File=f.txt")]
+        [InlineData("update_entity", "TABLE=\"t\" PARTITIONKEY=\"p\" ROWKEY=\"r\" NEWPARTITIONKEY=\"np\" NEWROWKEY=\"nr\"", "NewPartitionKey=;NewRowKey=")]
+        [InlineData("create_queue", "ACCOUNTNAME=\"a\" QUEUE=\"q\" TIMEOUT=\"30\" TIMOUT=\"45\" PROXYTYPE=\"http\" PROXYSERVER=\"proxy\" PROXYPORT=\"3128\" PROXYUSERNAME=\"u\" PROXYPASSWORD=\"{proxy}\"", "Timeout=90;ProxyPort=808;bUseAuth=False")]
+        [InlineData("create_session", "ACCOUNTNAME=\"a\" SESSION=\"s\" TIMEOUT=\"30\" TIMOUT=\"45\" PROXYTYPE=\"http\" PROXYSERVER=\"proxy\" PROXYPORT=\"3128\" PROXYUSERNAME=\"u\" PROXYPASSWORD=\"{proxy}\"", "Timeout=90;ProxyPort=808;bUseAuth=False")]
+        public void ChangesSavedOverTheOldLineStay(string id, string settings, string edits)
+        {
+            var activity = Activity(id);
+            var p = AmlParam.Parse(string.Format("<AMAZURESTORAGE ACTIVITY=\"{0}\" {1} />", id, settings.Replace("{proxy}", steps.Context.Encrypt("secret"))));
+            var binder = Load(activity, p);
+            foreach (var edit in edits.Split(';').Select(e => e.Split('=')))
+            {
+                var property = binder.GetType().GetProperty(edit[0]);
+                property.SetValue(binder, property.PropertyType.IsEnum ? Enum.Parse(property.PropertyType, edit[1]) : Convert.ChangeType(edit[1], property.PropertyType));
+            }
+            binder.Save(p, steps.Context);
+
+            var values = Values(Load(activity, p)).Split(new[] { "; " }, StringSplitOptions.None);
+            foreach (var edit in edits.Split(';'))
+                Assert.Contains(edit, values);
+        }
+
+        [Fact]
+        public void SettingsLoadAndSaveWithoutContext()
+        {
+            foreach (var id in new[] { "create_queue", "create_session" })
+            {
+                var p = AmlParam.Parse(string.Format("<AMAZURESTORAGE ACTIVITY=\"{0}\" ACCOUNTNAME=\"a\" QUEUE=\"q\" PROXYTYPE=\"http\" PROXYSERVER=\"proxy\" PROXYUSERNAME=\"u\" PROXYPASSWORD=\"x\" />", id));
+                var binder = (GenericBinder)Activator.CreateInstance(Activity(id).GetType().GetCustomAttribute<ActivityAttribute>().BinderType);
+                binder.Load(p, null);
+                var saved = new AmlParam("AMAZURESTORAGE");
+                binder.Save(saved, null);
+                Assert.Contains("ACCOUNTNAME=\"a\"", saved.ToString());
+            }
+        }
+
         [Fact]
         public void KeyThatDoesNotDecryptLoadsEmpty()
         {
-            var p = AmlParam.Parse("<AMAZURESTORAGE ACTIVITY=\"create_queue\" ACCOUNTNAME=\"a\" ACCESSKEY=\"not a cipher\" QUEUE=\"q\" />");
-            Assert.Equal(string.Empty, ((CredentialsControlBinder)Load(Activity("create_queue"), p)).AccessKey);
-            Assert.Equal(string.Empty, ((CreateSessionBinder)Load(Activity("create_session"), p)).AccessKey);
+            var p = AmlParam.Parse("<AMAZURESTORAGE ACTIVITY=\"create_queue\" ACCOUNTNAME=\"a\" ACCESSKEY=\"not a cipher\" QUEUE=\"q\" PROXYTYPE=\"http\" PROXYUSERNAME=\"u\" PROXYPASSWORD=\"not a cipher\" />");
+            var custom = (CredentialsControlBinder)Load(Activity("create_queue"), p);
+            var session = (CreateSessionBinder)Load(Activity("create_session"), p);
+            Assert.Equal(string.Empty, custom.AccessKey + custom.ProxyPassword);
+            Assert.Equal(string.Empty, session.AccessKey + session.ProxyPassword);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 
 namespace AutoMate.Plugins.Azure.Actions
@@ -141,7 +142,7 @@ namespace AutoMate.Plugins.Azure.Actions
 				// it is.
 				if (strTagline.IndexOf(" ACTIVITY=\"donwload_blob\"", StringComparison.OrdinalIgnoreCase) >= 0)
 				{
-					strReturn = strTagline.Replace(" ACTIVITY=\"donwload_blob\"", " ACTIVITY=\"download_blob\"");
+					strReturn = Regex.Replace(strTagline, " ACTIVITY=\"donwload_blob\"", " ACTIVITY=\"download_blob\"", RegexOptions.IgnoreCase);
 				}
 			}
 

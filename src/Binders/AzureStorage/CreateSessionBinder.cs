@@ -283,11 +283,15 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             BlobEndpoint = p.GetString(PBlobEndpoint);
             QueueEndpoint = p.GetString(PQueueEndpoint);
             TableEndpoint = p.GetString(PTableEndpoint);
-            // Steps saved without a session name fall back to the default session.
-            if (context.Info.Action.HasSession(p))
-                SessionName = context.Info.Action.GetSessionName(p);
-            else
-                SessionName = context.Info.Action.DefaultSessionName;
+            // Steps saved without a session name fall back to the default session; without a
+            // context the session name is left as it is.
+            if (context != null)
+            {
+                if (context.Info.Action.HasSession(p))
+                    SessionName = context.Info.Action.GetSessionName(p);
+                else
+                    SessionName = context.Info.Action.DefaultSessionName;
+            }
             ProxyPort = p.GetString(PProxyPort, PDefault_ProxyPort);
             // Proxy port loads before the type because setting ProxyType resets the auth flags.
             ProxyType = p.GetEnum<ProxyType>(PProxyType, ProxyType.Default, false);
@@ -301,7 +305,15 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
                     ProxyUser = p.GetString(PProxyUser);
                     if (p.Has(PProxyPassword))
                     {
-                        ProxyPassword = context.Decrypt(p.GetString(PProxyPassword));
+                        // As with the access key, a failed decrypt leaves an empty password.
+                        try
+                        {
+                            ProxyPassword = context.Decrypt(p.GetString(PProxyPassword));
+                        }
+                        catch
+                        {
+                            ProxyPassword = string.Empty;
+                        }
                     }
                 }                
             }            
@@ -327,11 +339,16 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             }
             p.Set(PProtocol, Protocol, false);
             // The default timeout of "90" is omitted, and Load restores it when the key is
-            // missing.
+            // missing. The old key is removed, as Load prefers it to the new one.
             if (!string.IsNullOrEmpty(Timeout) && !Timeout.Equals(PDefault_Timeout, StringComparison.OrdinalIgnoreCase))
             {
                 p.Set(PTimeout, Timeout);
             }
+            else
+            {
+                p.Set(PTimeout, string.Empty, string.Empty);
+            }
+            p.Set(PTimeout_old, string.Empty, string.Empty);
             p.Set(PBlobEndpoint, BlobEndpoint, false);
             p.Set(PQueueEndpoint, QueueEndpoint, false);
             p.Set(PTableEndpoint, TableEndpoint, false);
@@ -344,14 +361,26 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
                 {
                     p.Set(PProxyPort, ProxyPort);
                 }
+                else
+                {
+                    p.Set(PProxyPort, string.Empty, string.Empty);
+                }
                 if (bUseAuth)
                 {
                     p.Set(PProxyUser, ProxyUser);
-                    // The proxy password is stored only in encrypted form.
-                    p.Set(PProxyPassword, context.Encrypt(ProxyPassword));                    
+                    // The proxy password is stored only in encrypted form, so not without a
+                    // context.
+                    if (context != null)
+                        p.Set(PProxyPassword, context.Encrypt(ProxyPassword));                    
                 }                
+                else
+                {
+                    // Load turns authentication on when a password is stored.
+                    p.Set(PProxyPassword, string.Empty, string.Empty);
+                }
             }
-            context.Info.Action.SetSessionName(p, SessionName);
+            if (context != null)
+                context.Info.Action.SetSessionName(p, SessionName);
         }
         #endregion
     }

@@ -302,7 +302,7 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             base.Load(p, context);
 
             // Provider
-            if (!string.IsNullOrEmpty(p.GetString(PProvider)) || context.Info.Action.HasSession(p))
+            if (!string.IsNullOrEmpty(p.GetString(PProvider)) || (context != null && context.Info.Action.HasSession(p)))
             {
                 this.Provider = ConnectionType.Session_Based;
             }
@@ -345,11 +345,15 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             this.QueueEndpoint = p.GetString(PQueueEndpoint);
             this.TableEndpoint = p.GetString(PTableEndpoint);
 
-            // Without a session on the step the action's default session name is used.
-            if (context.Info.Action.HasSession(p))
-                this.SessionName = context.Info.Action.GetSessionName(p);
-            else
-                this.SessionName = context.Info.Action.DefaultSessionName;
+            // Without a session on the step the action's default session name is used; without a
+            // context the session name is left as it is.
+            if (context != null)
+            {
+                if (context.Info.Action.HasSession(p))
+                    this.SessionName = context.Info.Action.GetSessionName(p);
+                else
+                    this.SessionName = context.Info.Action.DefaultSessionName;
+            }
 
             // Port is loaded before the type so the ProxyType setter's side effects run with the
             // port already set.
@@ -372,7 +376,15 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
 
                     if (p.Has(PProxyPassword))
                     {
-                        this.ProxyPassword = context.Decrypt(p.GetString(PProxyPassword));
+                        // As with the account key, a failed decrypt leaves an empty password.
+                        try
+                        {
+                            this.ProxyPassword = context.Decrypt(p.GetString(PProxyPassword));
+                        }
+                        catch
+                        {
+                            this.ProxyPassword = string.Empty;
+                        }
                     }
                 }
             }
@@ -407,11 +419,16 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
                 p.Set(PProtocol, this.Protocol);
 
                 // A timeout equal to the default "90" is omitted, and Load supplies "90" again
-                // when the parameter is absent.
+                // when the parameter is absent. The old name is removed, as Load prefers it.
                 if (!string.IsNullOrEmpty(this.Timeout) && !this.Timeout.Equals(PDefault_Timeout, StringComparison.OrdinalIgnoreCase))
                 {
                     p.Set(PTimeout, this.Timeout);
                 }
+                else
+                {
+                    p.Set(PTimeout, string.Empty, string.Empty);
+                }
+                p.Set(PTimeout_old, string.Empty, string.Empty);
 
                 p.Set(PBlobEndpoint, this.BlobEndpoint);
                 p.Set(PQueueEndpoint, this.QueueEndpoint);
@@ -429,15 +446,25 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
                     {
                         p.Set(PProxyPort, this.ProxyPort);
                     }
+                    else
+                    {
+                        p.Set(PProxyPort, string.Empty, string.Empty);
+                    }
 
                     if (bUseAuth)
                     {
                         p.Set(PProxyUser, ProxyUser);
-                        p.Set(PProxyPassword, context.Encrypt(ProxyPassword));
+                        if (context != null)
+                            p.Set(PProxyPassword, context.Encrypt(ProxyPassword));
+                    }
+                    else
+                    {
+                        // Load turns authentication on when a password is stored.
+                        p.Set(PProxyPassword, string.Empty, string.Empty);
                     }
                 }
             }
-            else
+            else if (context != null)
             {
                 context.Info.Action.SetSessionName(p, SessionName);
             }

@@ -171,8 +171,8 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             base.Load(p, context);
 
             // Absent keys come back from GetString as whatever the parameter store returns for a
-            // missing value. Save never writes blank values, so a blank field always comes back as
-            // a missing key.
+            // missing value. Save removes blank content fields, so a blank field always comes back
+            // as a missing key.
             ContainerName = p.GetString(PContainerName);
             BlobName = p.GetString(PBlobName);
             CacheControl = p.GetString(PCacheControl);
@@ -207,18 +207,28 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
 
             if (!string.IsNullOrWhiteSpace(CacheControl))
                 p.Set(PCacheControl, CacheControl);
+            else
+                p.Set(PCacheControl, string.Empty, string.Empty);
 
             if (!string.IsNullOrWhiteSpace(ContentEncoding))
                 p.Set(PContentEncoding, ContentEncoding);
+            else
+                p.Set(PContentEncoding, string.Empty, string.Empty);
 
             if (!string.IsNullOrWhiteSpace(ContentMD5))
                 p.Set(PContentMD5, ContentMD5);
+            else
+                p.Set(PContentMD5, string.Empty, string.Empty);
 
             if (!string.IsNullOrWhiteSpace(ContentType))
                 p.Set(PContentType, ContentType);
+            else
+                p.Set(PContentType, string.Empty, string.Empty);
 
             if (!string.IsNullOrWhiteSpace(ContentLanguage))
                 p.Set(PContentLanaguge, ContentLanguage);
+            else
+                p.Set(PContentLanaguge, string.Empty, string.Empty);
 
             // Only rows with a name are stored, so a blank row left in the grid is dropped on save
             // and does not return on the next load.

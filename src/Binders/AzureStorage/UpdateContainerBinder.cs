@@ -156,8 +156,10 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             p.RemoveObjects();
 
             p.Set(PContainerName, ContainerName);
-            // With public access off, no level is written, so any earlier stored level is kept.
+            // With public access off, any earlier stored level is removed, as Load reads its
+            // presence as public access on.
             if (bPublicAccess) p.Set(PAccessLevel, PublicAccessMode, true);
+            else p.Set(PAccessLevel, string.Empty, string.Empty);
 
             if (Metadata.Count > 0)
             {

@@ -162,10 +162,12 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             p.Set(PPartitionKey, PartitionKey);
             p.Set(PRowKey, RowKey);
 
-            // Replacement keys are written only when set; blank ones leave any earlier stored
-            // value in place.
+            // Replacement keys are written only when set; blank ones remove any earlier stored
+            // value.
             if (!string.IsNullOrWhiteSpace(NewPartitionKey)) p.Set(PNewPartitionKey, NewPartitionKey);
+            else p.Set(PNewPartitionKey, string.Empty, string.Empty);
             if (!string.IsNullOrWhiteSpace(NewRowKey)) p.Set(PNewRowKey, NewRowKey);
+            else p.Set(PNewRowKey, string.Empty, string.Empty);
 
             if (Property.Count > 0)
             {

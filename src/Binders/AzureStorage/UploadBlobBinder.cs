@@ -141,6 +141,9 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             if (UploadType == MessageUploadType.File)
             {
                 p.Set(PFile, File);
+                // A blob name stored by an earlier text upload is removed, as Load reads it as a
+                // text upload.
+                p.Set(PBlobName, string.Empty, string.Empty);
             }
             else
             {

@@ -561,8 +561,9 @@ namespace Automate.Plugins.AzureStorage.Client
 
             if (construct.SetProperty)
             {
-                // Empty fields are skipped. The blob's properties are sent as held by this
-                // reference, which was not fetched first.
+                // Empty fields are skipped. The blob's properties are fetched first, so the
+                // fields left empty keep their stored values.
+                blob.FetchAttributes();
                 if (!string.IsNullOrEmpty(construct.CacheControl))
                     blob.Properties.CacheControl = construct.CacheControl;
                 if (!string.IsNullOrEmpty(construct.ContentEncoding))
