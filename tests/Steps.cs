@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using AutoMate.Plugins;
 using AutoMate.Plugins.Azure;
 using AutoMate.Plugins.Azure.Actions;
@@ -25,9 +26,10 @@ namespace AzureStorage.Tests
 
         static Steps()
         {
-            // As the runner does: under Mono a pooled connection is now and then closed under a
-            // later request, which loses its response; each request gets its own connection.
-            OperationContext.GlobalSendingRequest += (s, e) => e.Request.KeepAlive = false;
+            // As the runner does: under Mono a DELETE without a Content-Length, or a body sent
+            // after waiting for "100 Continue", now and then loses its response.
+            ServicePointManager.Expect100Continue = false;
+            OperationContext.GlobalSendingRequest += (s, e) => { if (e.Request.Method == "DELETE") e.Request.ContentLength = 0; };
         }
 
         public Steps()

@@ -2,6 +2,7 @@
 // ACCESSKEY; "run FILE" runs a task file, one step line a line, and exits non-zero on a failing step.
 using System;
 using System.IO;
+using System.Net;
 using AutoMate.Plugins;
 using AutoMate.Plugins.Azure;
 using Microsoft.WindowsAzure.Storage;
@@ -12,9 +13,11 @@ namespace Runner
     {
         public static int Main(string[] args)
         {
-            // Under Mono a pooled connection is now and then closed under a later request, which
-            // loses its response; each storage request gets its own connection.
-            OperationContext.GlobalSendingRequest += (sender, e) => e.Request.KeepAlive = false;
+            // Under Mono a request's response is now and then lost, and the client's retry then
+            // finds its own result: a DELETE sent without a Content-Length, or a body sent after
+            // waiting for "100 Continue". DELETEs carry their empty length and bodies go at once.
+            ServicePointManager.Expect100Continue = false;
+            OperationContext.GlobalSendingRequest += (sender, e) => { if (e.Request.Method == "DELETE") e.Request.ContentLength = 0; };
             var runner = new TaskRunner(Console.Out, typeof(AzurePlugin).Assembly);
             if (args.Length == 2 && args[0] == "encrypt")
             {
