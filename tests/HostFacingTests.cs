@@ -26,8 +26,13 @@ namespace AzureStorage.Tests
 
         private GenericBinder Load(ActivityInfo activity, AmlParam p)
         {
+            return Load(activity, p, steps.Context);
+        }
+
+        private static GenericBinder Load(ActivityInfo activity, AmlParam p, IContext context)
+        {
             var binder = (GenericBinder)Activator.CreateInstance(activity.GetType().GetCustomAttribute<ActivityAttribute>().BinderType);
-            binder.Load(p, steps.Context);
+            binder.Load(p, context);
             return binder;
         }
 
@@ -148,7 +153,8 @@ namespace AzureStorage.Tests
             var activity = Activity(id);
             var p = AmlParam.Parse(string.Format("<AMAZURESTORAGE ACTIVITY=\"{0}\" {1} />", id, settings.Replace("{proxy}", steps.Context.Encrypt("secret"))));
             var binder = Load(activity, p);
-            foreach (var edit in edits.Split(';').Select(e => e.Split('=')))
+            var changes = edits.Split(';');
+            foreach (var edit in changes.Select(e => e.Split('=')))
             {
                 var property = binder.GetType().GetProperty(edit[0]);
                 property.SetValue(binder, property.PropertyType.IsEnum ? Enum.Parse(property.PropertyType, edit[1]) : Convert.ChangeType(edit[1], property.PropertyType));
@@ -156,8 +162,8 @@ namespace AzureStorage.Tests
             binder.Save(p, steps.Context);
 
             var values = Values(Load(activity, p)).Split(new[] { "; " }, StringSplitOptions.None);
-            foreach (var edit in edits.Split(';'))
-                Assert.Contains(edit, values);
+            foreach (var change in changes)
+                Assert.Contains(change, values);
         }
 
         [Fact]
@@ -166,8 +172,7 @@ namespace AzureStorage.Tests
             foreach (var id in new[] { "create_queue", "create_session" })
             {
                 var p = AmlParam.Parse(string.Format("<AMAZURESTORAGE ACTIVITY=\"{0}\" ACCOUNTNAME=\"a\" QUEUE=\"q\" PROXYTYPE=\"http\" PROXYSERVER=\"proxy\" PROXYUSERNAME=\"u\" PROXYPASSWORD=\"x\" />", id));
-                var binder = (GenericBinder)Activator.CreateInstance(Activity(id).GetType().GetCustomAttribute<ActivityAttribute>().BinderType);
-                binder.Load(p, null);
+                var binder = Load(Activity(id), p, null);
                 var saved = new AmlParam("AMAZURESTORAGE");
                 binder.Save(saved, null);
                 Assert.Contains("ACCOUNTNAME=\"a\"", saved.ToString());
