@@ -55,7 +55,7 @@ namespace AutoMate.Plugins.Azure.Actions
         public const string ParamContentEncoding = "CONTENTENCODING";
         public const string ParamContentMD5 = "CONTENTMD5";
         public const string ParamContentType = "CONTENTTYPE";
-        public const string ParamContentLanaguge = "CONTENTLANGUAGE";
+        public const string ParamContentLanguage = "CONTENTLANGUAGE";
 
         public const string ParamPolicy = "POLICY";
         /// <summary>

@@ -18,7 +18,7 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
         private const string PBlobName = "BLOB";
         private const string PContentType = "CONTENTTYPE";
         private const string PContentEncoding = "CONTENTENCODING";
-        private const string PContentLanaguge = "CONTENTLANGUAGE";
+        private const string PContentLanguage = "CONTENTLANGUAGE";
         private const string PContentMD5 = "CONTENTMD5";
         private const string PCacheControl = "CACHECONTROL";
         private const string PClearMetaData = "CLEARMETADATA";
@@ -179,7 +179,7 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             ContentEncoding = p.GetString(PContentEncoding);
             ContentMD5 = p.GetString(PContentMD5);
             ContentType = p.GetString(PContentType);
-            ContentLanguage = p.GetString(PContentLanaguge);
+            ContentLanguage = p.GetString(PContentLanguage);
 
             // Cleared first so that loading twice into the same binder does not duplicate the
             // metadata rows.
@@ -226,9 +226,9 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
                 p.Set(PContentType, string.Empty, string.Empty);
 
             if (!string.IsNullOrWhiteSpace(ContentLanguage))
-                p.Set(PContentLanaguge, ContentLanguage);
+                p.Set(PContentLanguage, ContentLanguage);
             else
-                p.Set(PContentLanaguge, string.Empty, string.Empty);
+                p.Set(PContentLanguage, string.Empty, string.Empty);
 
             // Only rows with a name are stored, so a blank row left in the grid is dropped on save
             // and does not return on the next load.

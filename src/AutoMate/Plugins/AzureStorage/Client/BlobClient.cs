@@ -414,7 +414,7 @@ namespace Automate.Plugins.AzureStorage.Client
             return resultDataset;
         }
 
-        public DataSet ListBlobs(string prefix, Boolean flastListing, string listingDetails)
+        public DataSet ListBlobs(string prefix, Boolean flatListing, string listingDetails)
         {
             var resultDataset = new DataSet(new string[] { "Name", "Uri", "LastModifiedUTC", "Length",
                                                             "ETag", "Parent", "BlockType", "ContentType", "ContentEncoding", "ContentLanguage", "CacheControl", "ContentMD5", "LeaseStatus","SnapshotTime","Metadata" });
@@ -427,7 +427,7 @@ namespace Automate.Plugins.AzureStorage.Client
                 Enum.TryParse<BlobListingDetails>(listingDetails, true, out AzureListingDetails);
                 
                 BlobRequestOptions options = new BlobRequestOptions();
-                options.UseFlatBlobListing = flastListing;
+                options.UseFlatBlobListing = flatListing;
                 options.BlobListingDetails = AzureListingDetails;
 
                 string strPrefix = prefix;
