@@ -96,9 +96,9 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
 			// earlier entries.
 			Metadata.Clear();
 
-			foreach (MetaData XData in p.GetObjects<MetaData>())
+			foreach (MetaData meta in p.GetObjects<MetaData>())
 			{
-				Metadata.Add(XData);
+				Metadata.Add(meta);
 			}
 		}
 

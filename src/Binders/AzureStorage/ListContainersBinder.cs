@@ -97,9 +97,9 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             // The choices are rebuilt from the enum before the stored value is checked, because
             // the Contains test below needs the list already filled.
             ContainerListingDetails.Clear();
-            foreach (string be in Enum.GetNames(typeof(ContainerListingDetails)))
+            foreach (string name in Enum.GetNames(typeof(ContainerListingDetails)))
             {
-                ContainerListingDetails.Add(be);
+                ContainerListingDetails.Add(name);
             }
 
             // A value that is unknown or missing becomes "None", so ListingDetail always names one

@@ -98,9 +98,9 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             // The choice list is rebuilt on every Load from Enum.GetNames, so it always matches
             // the enum names in declaration order.
             QueueListingDetails.Clear();
-            foreach (string be in Enum.GetNames(typeof(QueueListingDetails)))
+            foreach (string name in Enum.GetNames(typeof(QueueListingDetails)))
             {
-                QueueListingDetails.Add(be);
+                QueueListingDetails.Add(name);
             }
 
             // A stored value that is not an enum name, or a missing value, falls back to "None".

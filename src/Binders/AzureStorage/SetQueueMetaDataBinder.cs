@@ -75,9 +75,9 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
 
             // Cleared before loading so a reload does not append to entries already held.
             Metadata.Clear();
-            foreach (Automate.Plugins.AzureStorage.Data.MetaData entity in p.GetObjects<Automate.Plugins.AzureStorage.Data.MetaData>())
+            foreach (Automate.Plugins.AzureStorage.Data.MetaData metadata in p.GetObjects<Automate.Plugins.AzureStorage.Data.MetaData>())
             {
-                Metadata.Add(entity);
+                Metadata.Add(metadata);
             }
 
             bClearMetadata = p.GetBoolean(PClearMetaData);

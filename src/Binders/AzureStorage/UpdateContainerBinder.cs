@@ -133,15 +133,15 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
 
             // Both lists are cleared before loading so a reload replaces rather than appends.
             Metadata.Clear();
-            foreach (Automate.Plugins.AzureStorage.Data.MetaData entity in p.GetObjects<Automate.Plugins.AzureStorage.Data.MetaData>())
+            foreach (Automate.Plugins.AzureStorage.Data.MetaData metadata in p.GetObjects<Automate.Plugins.AzureStorage.Data.MetaData>())
             {
-                Metadata.Add(entity);
+                Metadata.Add(metadata);
             }
 
             SharedAccessPolicy.Clear();
-            foreach (SharedAccessPolicy entity in p.GetObjects<SharedAccessPolicy>())
+            foreach (SharedAccessPolicy policy in p.GetObjects<SharedAccessPolicy>())
             {
-                SharedAccessPolicy.Add(entity);
+                SharedAccessPolicy.Add(policy);
             }
 
             bClearMetadata = p.GetBoolean(PClearMetaData);
