@@ -111,7 +111,7 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
 			// not survive the save.
 			p.RemoveObjects();
 			p.Set(PContainerName, ContainerName, false);
-			p.Set(PAccessLevel, (Enum)PublicAccess, false);
+			p.Set(PAccessLevel, PublicAccess, false);
 
 			if (Metadata.Count > 0)
 			{

@@ -225,7 +225,7 @@ namespace Automate.Plugins.AzureStorage.Client
                     strContentType = blob.Properties.ContentType;
                     strLength = blob.Properties.Length.ToString();
                     leaseStatus = blob.Properties.LeaseStatus.ToString();
-                    blobType = (blob.Properties.BlobType).ToString();
+                    blobType = blob.Properties.BlobType.ToString();
                  }
                 if (blob.SnapshotTime != null)
                     strSnapShot = blob.SnapshotTime.ToString();
@@ -430,12 +430,11 @@ namespace Automate.Plugins.AzureStorage.Client
                 options.UseFlatBlobListing = flatListing;
                 options.BlobListingDetails = AzureListingDetails;
 
-                string strPrefix = prefix;
                 // The prefix must not be null. A prefix with no '/' gets one appended, so "photos"
                 // becomes "photos/" and lists the root of container "photos". A prefix such as
                 // "photos/2020" is passed as is, meaning container "photos" with blob names
                 // starting "2020".
-                if (!strPrefix.Contains(Path.AltDirectorySeparatorChar.ToString()))
+                if (!prefix.Contains(Path.AltDirectorySeparatorChar.ToString()))
                     prefix = prefix + Path.AltDirectorySeparatorChar;
                 ResultSegment<IListBlobItem> resultSegment = blobClient.ListBlobsWithPrefixSegmented(prefix,PageLimit,null, options);
                 if (resultSegment != null)
@@ -481,11 +480,9 @@ namespace Automate.Plugins.AzureStorage.Client
         }
         public string DownloadBlobText(string containerName, string blobName)
         {
-            string strContent = string.Empty;
             CloudBlobContainer container = blobClient.GetContainerReference(containerName);
             CloudBlob blob = container.GetBlobReference(blobName);
-            strContent = blob.DownloadText();
-            return strContent;
+            return blob.DownloadText();
         }
 
         public void UploadBlob(string containerName, string fileName)
