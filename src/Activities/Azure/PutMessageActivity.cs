@@ -37,15 +37,15 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var Binder = args.Binder as PutMessageBinder;
 
 			var stepDescription = args.Builder;
-			var _queueName = Binder.QueueName;
-			var _file = Binder.File;
-			var _content = Binder.Content;
+			var queueName = Binder.QueueName;
+			var file = Binder.File;
+			var content = Binder.Content;
 			// Inline content takes precedence. Only when it is null or empty is the file form
 			// used, even if the file is also empty.
-			if (!string.IsNullOrEmpty(_content))
-				stepDescription.Append(String.Format(R.ActivitySDAzureStoragePutMessage_Text, _content, _queueName));
+			if (!string.IsNullOrEmpty(content))
+				stepDescription.Append(String.Format(R.ActivitySDAzureStoragePutMessage_Text, content, queueName));
 			else
-				stepDescription.Append(String.Format(R.ActivitySDAzureStoragePutMessage_File, _file, _queueName));
+				stepDescription.Append(String.Format(R.ActivitySDAzureStoragePutMessage_File, file, queueName));
 			
 			// The session string is appended in both branches.
 			stepDescription.Append(Utilities.GetSessionString(Binder));

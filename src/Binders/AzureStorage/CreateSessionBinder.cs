@@ -263,8 +263,8 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
                 {
                     try
                     {
-                        string cip = p.GetString(PAccessKey);
-                        AccessKey = context.Decrypt(cip);
+                        string cipherText = p.GetString(PAccessKey);
+                        AccessKey = context.Decrypt(cipherText);
                     }
                     catch 
                     {
@@ -329,8 +329,8 @@ namespace AutoMate.Plugins.Azure.Binders.AzureStorage
             {
                 try
                 {
-                    string cip = context.Encrypt(AccessKey);
-                    p.Set(PAccessKey, cip);
+                    string cipherText = context.Encrypt(AccessKey);
+                    p.Set(PAccessKey, cipherText);
                 }
                 catch
                 {
