@@ -131,7 +131,6 @@ namespace AutoMate.Plugins.Azure.Actions
 		public override string UpgradeAML(string strTagline, int MajorVersion, int MinorVersion, int ReleaseVersion)
 		{
 			var strReturn = string.Empty;
-			var activityType = string.Empty;
 
 			// The check needs " activity" after the first character of the line, so a line that
 			// starts with it is left alone.

@@ -40,8 +40,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
 			var Binder = args.Binder as CreateContainerBinder;
 
 			var stepDescription = args.Builder;
-			ContainerPublicAccessType PublicAccess = Binder.PublicAccess;
-			stepDescription.Append(String.Format(R.ActivitySDAzureStorageCreateContainer, Binder.ContainerName, PublicAccess));
+			stepDescription.Append(String.Format(R.ActivitySDAzureStorageCreateContainer, Binder.ContainerName, Binder.PublicAccess));
 			stepDescription.Append(Utilities.GetSessionString(Binder));
 		}
 

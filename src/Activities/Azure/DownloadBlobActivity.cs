@@ -25,7 +25,6 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             var container = binder.ContainerName;
             var blob = binder.BlobName;
 
-            var rv = string.Empty;
             // A file that is blank or only whitespace counts as none, so the blob goes into the
             // result variable instead.
             if (!string.IsNullOrWhiteSpace(binder.File))
@@ -35,8 +34,7 @@ namespace AutoMate.Plugins.Azure.Activities.Azure
             }
             else
             {
-                rv = binder.ResultVariable;
-                builder.Append(String.Format(R.ActivitySDAzureStorageDownloadBlobIntoVariable, blob, container, rv));
+                builder.Append(String.Format(R.ActivitySDAzureStorageDownloadBlobIntoVariable, blob, container, binder.ResultVariable));
             }
             
             builder.Append(Utilities.GetSessionString(binder));
