@@ -1,4 +1,3 @@
-using System;
 using System.Collections.ObjectModel;
 using AutoMate.Plugins;
 using Automate.Plugins.AzureStorage.Data;
